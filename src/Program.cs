@@ -23,7 +23,7 @@ namespace FolderLauncher
         /// with a bare backslash and the File.Exists check in Main fails.
         /// </summary>
         public static string shellPath = winDir + @"\Notepad.exe";
-        public static string filePath = fileFolderPath + @"\" + fileName;
+        public static string filePath = Path.Combine(fileFolderPath, fileName);
         public static FileStream fileStream;
 
         public static StreamWriter streamWriter;

@@ -48,6 +48,13 @@ namespace FolderLauncher.Tests
         }
 
         [Fact]
+        public void OpensReadmeInEditor()
+        {
+            string dir = NewFolder("launcher readme text");
+            Assert.Contains("launcher readme text", Run(dir, Stubs, false));
+        }
+
+        [Fact]
         public void MissingReadmeShowsError()
         {
             Assert.Empty(Run(NewFolder(null), Stubs, true));
