@@ -39,7 +39,6 @@ namespace FolderLauncher
                 {
                     try
                     {
-                        Process proc = new Process(); //Create a new process
                         try
                         {
                             // Win32Exception is the case reported to the user and logged; this is
